@@ -470,6 +470,7 @@ namespace EasyDB
                 this.rel[ERD_Control.norelation].set_x((firstx + secondx) / 2f);
                 this.rel[ERD_Control.norelation].set_y((firsty + secondy) / 2f);
                 Assign_keys(ERD_Control.norelation);
+                efromflage = false; etoflage = false;
                 return true;
             }
             else

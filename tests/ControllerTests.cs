@@ -84,6 +84,15 @@ namespace EasyDB.Tests
         }
 
         [Fact]
+        public void EachRelationNeedsItsOwnTwoHits()
+        {
+            ERD_Control erd = University();
+            StartRelation(erd, "next", "1toN");
+
+            Assert.False(erd.check(1, 1500, 1500));
+        }
+
+        [Fact]
         public void HitTestsReturnTheIndexUnderTheMouse()
         {
             ERD_Control erd = University();
