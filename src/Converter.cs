@@ -471,6 +471,7 @@ namespace EasyDB
                                 {
                                     arrtemp[attnum - 1].SetAllowNULL(false);
                                 }
+                                else arrtemp[attnum - 1].SetAllowNULL(true);
 
                             }
                         }
@@ -480,6 +481,7 @@ namespace EasyDB
                         counter++;
 
                     }
+                    else line = LoadSR.ReadLine();
                 }
                 catch
                 {

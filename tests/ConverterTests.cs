@@ -69,12 +69,26 @@ namespace EasyDB.Tests
             Assert.Equal("Student", student.GetName());
             Assert.True(student.GetAttribute(0).IsPK());
             Assert.False(student.GetAttribute(0).IsAllowNULL());
+            Assert.True(student.GetAttribute(1).IsAllowNULL());
             Assert.Equal("Dept_dno", student.GetAttribute(15).GetName());
             Assert.True(student.GetAttribute(15).IsFK());
             Assert.Equal("Dept", imported.get_entityfrom(0, 2));
             Assert.Equal("Student", imported.get_entityto(0, 2));
             Assert.Equal("CASCADE", imported.get_ondeleted(0, 2));
             Assert.Equal("RESTRICT", imported.get_onupdate(0, 2));
+        }
+
+        [Fact]
+        public void ImportSQLPassesOverLinesOutsideTables()
+        {
+            string path = Path.Combine(Folder(), "room.sql");
+            File.WriteAllLines(path, new string[] { "", "", "-- written by hand", "CREATE TABLE Room(", "rno int NOT NULL,", "building varchar,", "PRIMARY KEY(rno),", "); " });
+            ERD_Control imported = new ERD_Control();
+
+            Assert.Equal(1, imported.ImportSQL(path));
+
+            Assert.Equal("Room", imported.get_name(0, 1));
+            Assert.Equal("building", imported.getentity(0).GetAttribute(1).GetName());
         }
 
         [Fact]
