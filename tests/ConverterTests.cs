@@ -30,10 +30,12 @@ namespace EasyDB.Tests
         public void SavedDiagramOpensAgainAndSavesTheSameFile()
         {
             string folder = Folder();
-            University().ConvertEDBc(Path.Combine(folder, "first.edb"));
+            string first = Path.Combine(folder, "first.edb");
+            string second = Path.Combine(folder, "second.edb");
+            University().ConvertEDBc(first);
             ERD_Control opened = new ERD_Control();
 
-            Assert.Equal(1, opened.LoadEDBc(Path.Combine(folder, "first.edb")));
+            Assert.Equal(1, opened.LoadEDBc(first));
 
             Assert.Equal(2, opened.get_entityn());
             Assert.Equal("Student", opened.get_name(1, 1));
@@ -41,8 +43,8 @@ namespace EasyDB.Tests
             Assert.True(opened.getentity(1).GetAttribute(0).IsPK());
             Assert.Equal("Dept", opened.get_entityfrom(0, 2));
             Assert.Equal("RESTRICT", opened.get_onupdate(0, 2));
-            opened.ConvertEDBc(Path.Combine(folder, "second.edb"));
-            Assert.Equal(File.ReadAllText(Path.Combine(folder, "first.edb")), File.ReadAllText(Path.Combine(folder, "second.edb")));
+            opened.ConvertEDBc(second);
+            Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));
         }
 
         [Fact]
