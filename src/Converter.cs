@@ -40,7 +40,7 @@ namespace EasyDB
                                     {
 
                                         Natt[n2] = new Attribute();
-                                        Natt[n2].SetName(temp[m].GetName());
+                                        Natt[n2].SetName(EntityArray[i].GetName() + "_" + temp[m].GetName());
                                         Natt[n2].SetType(temp[m].GetType());
                                         Natt[n2].SetFK(true);
                                         Natt[n2].SetPK(true);
@@ -63,7 +63,7 @@ namespace EasyDB
                                     {
 
                                         Natt[n2] = new Attribute();
-                                        Natt[n2].SetName(temp[m].GetName());
+                                        Natt[n2].SetName(EntityArray[i].GetName() + "_" + temp[m].GetName());
                                         Natt[n2].SetType(temp[m].GetType());
                                         Natt[n2].SetFK(true);
                                         Natt[n2].SetPK(true);
@@ -89,27 +89,34 @@ namespace EasyDB
                     LogSW.WriteLine(" ");
                     LogSW.WriteLine(" ");
 
-                    LogSW.WriteLine("CREATE TABLE " + EntityArray[i].GetName() + "(");
+                    LogSW.Write("CREATE TABLE " + EntityArray[i].GetName() + "(");
+                    String comma = ""; // each item ends its line with the comma the next item writes, so the last has none
                     n = EntityArray[i].GetAttributeNumber(); n--;
                     Attribute[] arra = EntityArray[i].GetArrAttribute();
                     for (int j = 0; j <= n; j++)
                     {
                         if (arra[j] != null)
                         {
+                            LogSW.WriteLine(comma); comma = ",";
                             LogSW.Write(arra[j].GetName());
                             LogSW.Write(" ");
                             LogSW.Write(arra[j].GetType());
-                            if (arra[j].IsAllowNULL()) { LogSW.WriteLine(","); }
-                            else { LogSW.WriteLine(" NOT NULL,"); }
+                            if (!arra[j].IsAllowNULL()) { LogSW.Write(" NOT NULL"); }
                         }
                     }
+                    String keys = ""; // a composite key is one clause
                     for (int j = 0; j <= n; j++)
                     {
                         if (arra[j] != null)
                         {
                             if (arra[j].IsPK())
-                                LogSW.WriteLine("PRIMARY KEY(" + arra[j].GetName() + "),");
+                                keys = keys + ", " + arra[j].GetName();
                         }
+                    }
+                    if (keys != "")
+                    {
+                        LogSW.WriteLine(comma); comma = ",";
+                        LogSW.Write("PRIMARY KEY(" + keys.Substring(2) + ")");
                     }
                     for (int j = 0; j <= n; j++)
                     {
@@ -119,7 +126,8 @@ namespace EasyDB
                             {
                                 if (arra[j] != null)
                                 {
-                                    LogSW.WriteLine("FOREIGN KEY("+arra[j].GetName()+") REFERENCES "+arra[j].GetParentEntity()+",");
+                                    LogSW.WriteLine(comma); comma = ",";
+                                    LogSW.Write("FOREIGN KEY("+arra[j].GetName()+") REFERENCES "+arra[j].GetParentEntity());
                                     for (int k2 = 0; k2 < 50; k2++)
                                     {
                                         if (RelationArray[k2] != null)
@@ -127,7 +135,7 @@ namespace EasyDB
                                             if (RelationArray[k2].get_entityto() == EntityArray[i].GetName())
                                                 if (RelationArray[k2].get_entityfrom() == arra[j].GetParentEntity())
                                                     if (RelationArray[k2].get_type() != "NtoN")
-                                                        LogSW.WriteLine("ON DELETE " + RelationArray[k2].get_ondeleted() + " ON UPDATE " + RelationArray[k2].get_onupdate());
+                                                        LogSW.Write(LogSW.NewLine + "ON DELETE " + RelationArray[k2].get_ondeleted() + " ON UPDATE " + RelationArray[k2].get_onupdate());
                                         }
                                     }
                                 }
@@ -135,6 +143,7 @@ namespace EasyDB
                             }
                         }
                     }
+                    LogSW.WriteLine();
                     LogSW.WriteLine("); ");
                 }
             }
@@ -408,10 +417,11 @@ namespace EasyDB
 
                             if (Parts[0] == "PRIMARY")
                             {
-                                for (int i = 0; i <= attnum - 1; i++)
+                                for (int p = 2; p < Parts.Length; p++) // each column of a composite key
+                                for (int i = 0; i <= attnum - 1 && Parts[p] != ""; i++)
                                 {
                                     success = -1;
-                                    if (arrtemp[i].GetName() == Parts[2])
+                                    if (arrtemp[i].GetName() == Parts[p])
                                     {
                                         arrtemp[i].SetPK(true);
                                         success = 1;
@@ -467,7 +477,7 @@ namespace EasyDB
                                 arrtemp[attnum - 1] = new Attribute();
                                 arrtemp[attnum - 1].SetName(Parts[0]);
                                 arrtemp[attnum - 1].SetType(Parts[1]);
-                                if (Parts[2] == "NOT")
+                                if (Parts.Length > 2 && Parts[2] == "NOT")
                                 {
                                     arrtemp[attnum - 1].SetAllowNULL(false);
                                 }

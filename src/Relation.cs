@@ -89,8 +89,8 @@ namespace EasyDB
                             Narray[Pindex].SetAllowNULL(Parray[i].IsAllowNULL());
                             Narray[Pindex].SetFK(true);
                             Narray[Pindex].SetPK(eto.GetType());
+                            k = Pindex - 15;
                             k++;
-                            k = k +(Pindex - 15); 
                             break;
                         }
                         Pindex++;
@@ -132,8 +132,8 @@ namespace EasyDB
                                 Parray[Nindex].SetAllowNULL(Narray[i].IsAllowNULL());
                                 Parray[Nindex].SetFK(true);
                                 Parray[Nindex].SetPK(true);
+                                k = Nindex - 15;
                                 k++;
-                                k = k + (Nindex - 15); 
                                 break;
                             }
                             Nindex++; 

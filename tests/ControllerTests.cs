@@ -49,22 +49,24 @@ namespace EasyDB.Tests
         public void KeysFollowTheRelationTypeAndTheEntityType()
         {
             ERD_Control erd = new ERD_Control();
-            AddEntity(erd, "Building", false, 100, 100, Column("bno", "int", true, false));
+            AddEntity(erd, "Building", false, 100, 100, Column("bno", "int", true, false), Column("site", "int", true, false), Column("city", "int", true, false));
             AddEntity(erd, "Room", true, 400, 100, Column("rno", "int", true, false));
-            AddEntity(erd, "Course", false, 100, 400, Column("cno", "int", true, false));
+            AddEntity(erd, "Course", false, 100, 400, Column("cno", "int", true, false), Column("term", "int", true, false), Column("year", "int", true, false));
             AddEntity(erd, "Note", false, 400, 400, Column("text", "varchar", false, true));
 
             Connect(erd, "has", "1to1", 100, 100, 400, 100);
             Assert.True(erd.getentity(1).GetAttribute(15).IsPK());
+            Assert.Equal("Building_city", erd.getentity(1).GetAttribute(17).GetName());
 
             Connect(erd, "held", "NtoN", 100, 400, 400, 100);
-            Assert.Null(erd.getentity(1).GetAttribute(16));
+            Assert.Null(erd.getentity(1).GetAttribute(18));
 
             // A first entity without a primary key takes the second's keys instead.
             Connect(erd, "about", "1toN", 400, 400, 100, 400);
             Attribute back = erd.getentity(3).GetAttribute(15);
             Assert.Equal("Course_cno", back.GetName());
             Assert.True(back.IsPK() && back.IsFK());
+            Assert.Equal("Course_year", erd.getentity(3).GetAttribute(17).GetName());
             Assert.Null(erd.getentity(2).GetAttribute(15));
         }
 

@@ -19,11 +19,11 @@ namespace EasyDB.Tests
             erd.ConvertSQLc(path);
 
             string sql = File.ReadAllText(path).Replace("\r\n", "\n");
-            Assert.StartsWith(" \n \nCREATE TABLE Dept(\ndno int NOT NULL,\ndname varchar,\nPRIMARY KEY(dno),\n); \n", sql);
+            Assert.StartsWith(" \n \nCREATE TABLE Dept(\ndno int NOT NULL,\ndname varchar,\nPRIMARY KEY(dno)\n); \n", sql);
             Assert.Contains("CREATE TABLE Student(\nsno int NOT NULL,\nsname varchar,\nDept_dno int NOT NULL,\nPRIMARY KEY(sno),\n"
-                + "FOREIGN KEY(Dept_dno) REFERENCES Dept,\nON DELETE CASCADE ON UPDATE RESTRICT\n); \n", sql);
-            Assert.Contains("CREATE TABLE StudentCourse(\nsno int NOT NULL,\ncno int NOT NULL,\nPRIMARY KEY(sno),\nPRIMARY KEY(cno),\n"
-                + "FOREIGN KEY(sno) REFERENCES Student,\nFOREIGN KEY(cno) REFERENCES Course,\n); \n", sql);
+                + "FOREIGN KEY(Dept_dno) REFERENCES Dept\nON DELETE CASCADE ON UPDATE RESTRICT\n); \n", sql);
+            Assert.Contains("CREATE TABLE StudentCourse(\nStudent_sno int NOT NULL,\nCourse_cno int NOT NULL,\nPRIMARY KEY(Student_sno, Course_cno),\n"
+                + "FOREIGN KEY(Student_sno) REFERENCES Student,\nFOREIGN KEY(Course_cno) REFERENCES Course\n); \n", sql);
         }
 
         [Fact]
@@ -61,7 +61,10 @@ namespace EasyDB.Tests
         public void ImportSQLGivesBackTheExportedDiagram()
         {
             string path = Path.Combine(Folder(), "university.sql");
-            University().ConvertSQLc(path);
+            ERD_Control erd = University();
+            AddEntity(erd, "Course", false, 300, 700, Column("cno", "int", true, false));
+            Connect(erd, "takes", "NtoN", 300, 300, 300, 700);
+            erd.ConvertSQLc(path);
             ERD_Control imported = new ERD_Control();
 
             Assert.Equal(1, imported.ImportSQL(path));
@@ -78,13 +81,14 @@ namespace EasyDB.Tests
             Assert.Equal("Student", imported.get_entityto(0, 2));
             Assert.Equal("CASCADE", imported.get_ondeleted(0, 2));
             Assert.Equal("RESTRICT", imported.get_onupdate(0, 2));
+            Assert.True(imported.getentity(3).GetAttribute(15).IsPK() && imported.getentity(3).GetAttribute(16).IsPK());
         }
 
         [Fact]
         public void ImportSQLPassesOverLinesOutsideTables()
         {
             string path = Path.Combine(Folder(), "room.sql");
-            File.WriteAllLines(path, new string[] { "", "", "-- written by hand", "CREATE TABLE Room(", "rno int NOT NULL,", "building varchar,", "PRIMARY KEY(rno),", "); " });
+            File.WriteAllLines(path, new string[] { "", "", "-- written by hand", "CREATE TABLE Room(", "rno int NOT NULL,", "building varchar", "); " });
             ERD_Control imported = new ERD_Control();
 
             Assert.Equal(1, imported.ImportSQL(path));
