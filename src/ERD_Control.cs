@@ -62,8 +62,8 @@ namespace EasyDB
         private Relation[] rel = new Relation[50];
         private Entity[] ent = new Entity[50];
         private Entity efrom = new Entity();
-        private bool efromflage = false;
-        private bool etoflage = false;
+        private bool efromflag = false;
+        private bool etoflag = false;
         private Entity eto = new Entity();
 
 
@@ -300,10 +300,10 @@ namespace EasyDB
             for (int i = 0; i < 15; i++)
                 if (getentity(selindex) != null && getentity(selindex).GetAttribute(i) != null)
                     number++;
-            double angel = 90;
+            double angle = 90;
             if (number != 0)
             {
-                angel = 2 * Math.PI / number;
+                angle = 2 * Math.PI / number;
             }
             float counter = 0;
             for (int i = 0; i < 15; i++)
@@ -311,7 +311,7 @@ namespace EasyDB
                 {
                     set_x(getentity(selindex).GetX() + 100 * (float)(Math.Sin(counter)), 4, selindex, i);
                     set_y(getentity(selindex).GetY() - 100 * (float)(Math.Cos(counter)), 4, selindex, i);
-                    counter += (float)angel;
+                    counter += (float)angle;
                 }
         }
 
@@ -438,9 +438,9 @@ namespace EasyDB
                     float leftw = Math.Abs((ent[i].GetX() - ent[i].Getwidth() / 2));
                     if (mouse_positionx <= rightw && mouse_positionx >= leftw)
                     {
-                        float heigth = Math.Abs(ent[i].GetHeight() / 2f + ent[i].GetY());
-                        float heightt = Math.Abs(ent[i].GetY() - ent[i].GetHeight() / 2f);
-                        if (mouse_positiony >= heightt && mouse_positiony <= heigth)
+                        float bottom = Math.Abs(ent[i].GetHeight() / 2f + ent[i].GetY());
+                        float top = Math.Abs(ent[i].GetY() - ent[i].GetHeight() / 2f);
+                        if (mouse_positiony >= top && mouse_positiony <= bottom)
                         {
                             if (counter == 1)
                             {
@@ -448,7 +448,7 @@ namespace EasyDB
                                 this.efrom = this.getentity(i);
                                 firstx = ent[i].GetX();
                                 firsty = ent[i].GetY();
-                                efromflage = true;
+                                efromflag = true;
                                 return true;
                             }
                             else if (counter == 2)
@@ -457,7 +457,7 @@ namespace EasyDB
                                 this.eto = this.getentity(i);
                                 secondx = ent[i].GetX();
                                 secondy = ent[i].GetY();
-                                etoflage = true;
+                                etoflag = true;
                                 break;
                             }
                         }
@@ -465,12 +465,12 @@ namespace EasyDB
                 }
             }
            
-            if (efromflage && etoflage)
+            if (efromflag && etoflag)
             {
                 this.rel[ERD_Control.norelation].set_x((firstx + secondx) / 2f);
                 this.rel[ERD_Control.norelation].set_y((firsty + secondy) / 2f);
                 Assign_keys(ERD_Control.norelation);
-                efromflage = false; etoflage = false;
+                efromflag = false; etoflag = false;
                 return true;
             }
             else
