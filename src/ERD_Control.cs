@@ -385,16 +385,16 @@ namespace EasyDB
             }
             double right = Math.Ceiling(Math.Sqrt(entitycount));
             double above = Math.Truncate(Math.Sqrt(entitycount));
-            double fait = ((double)rect.Width / above) - 100;
-            double faity = ((double)rect.Height / right);
+            double stepx = (rect.Width / above) - 100;
+            double stepy = (rect.Height / right);
             int counter = 0;
             int counter2 = 0;
             for (int i = 0; i < 20; i++)
             {
                 if (ent[i] != null)
                 {
-                    float x = (float)(counter2 * faity + rect.Location.X + 50 + ent[i].Getwidth() / 2);
-                    float y = (float)(counter * fait + rect.Location.Y + 70 + ent[i].GetHeight() / 2);
+                    float x = (float)(counter2 * stepy + rect.Location.X + 50 + ent[i].Getwidth() / 2);
+                    float y = (float)(counter * stepx + rect.Location.Y + 70 + ent[i].GetHeight() / 2);
                     ent[i].SetPosition(x, y);
                     equallyrounded(i);
                     counter2++;
