@@ -500,20 +500,19 @@ namespace EasyDB
             }
 
 
-            int relnnamecounter = 0;
-            Attribute[] temp = new Attribute[30];
+            int fkcounter = 0;
+            Attribute[] temp;
             for (int j = 0; j <= counter - 1; j++)
             {
                 temp = EntityArray[j].GetArrAttribute();
-                relnnamecounter = 0;
+                fkcounter = 0;
                 for (int i = 0; i <= 14; i++)
                 {
                     if (temp[i] != null && temp[i].IsFK())
                     {
-                        temp[15 +relnnamecounter] = new Attribute();
-                        temp[15 +relnnamecounter] = temp[i];
+                        temp[15 +fkcounter] = temp[i];
                         temp[i] = null;
-                        relnnamecounter++;
+                        fkcounter++;
                     }
                 }
             }
